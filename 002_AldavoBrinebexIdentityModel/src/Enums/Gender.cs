@@ -1,0 +1,17 @@
+namespace Aldavo.Brinebex.Identity.Model.Enums;
+
+#nullable enable
+/// <summary>
+/// Zero is Undeclared, so an unset value means not declared.
+/// </summary>
+public enum Gender
+{
+    Undeclared = 0,
+    
+    Male = 1,
+
+    Female = 2,
+
+    NonBinary = 3
+}
+#nullable disable

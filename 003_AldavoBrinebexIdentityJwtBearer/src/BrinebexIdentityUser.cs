@@ -49,14 +49,14 @@ public class BrinebexIdentityUser
     /// <summary>
     ///     Retrieve the Fiscal Code associated with this account
     /// </summary>
-    public string? FiscalCode => !this.IsAuthenticated || this.Application.IdentityProvider != Model.Enums.IdentityProvider.SpidPlus
+    public string? FiscalCode => !this.IsAuthenticated || this.Application.IdentityProvider != Model.Enums.IdentityProvider.FiscalCode
         ? null
         : this.User.Username;
 
     /// <summary>
     ///     Retrieve the Tax Code associated with this account
     /// </summary>
-    public string? TaxCode => !this.IsAuthenticated || this.Application.IdentityProvider != Model.Enums.IdentityProvider.CiePlus
+    public string? TaxCode => !this.IsAuthenticated || this.Application.IdentityProvider != Model.Enums.IdentityProvider.TaxCode
         ? null
         : this.User.Username;
 

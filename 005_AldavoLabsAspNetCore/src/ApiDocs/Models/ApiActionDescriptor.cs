@@ -6,9 +6,10 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Models;
 internal class ApiActionDescriptor
 {
     /// <summary>
-    /// Defaults to empty rather than null, so callers need no null checks.
+    /// Section and MainTag default to empty rather than null, so callers need no null checks. Name
+    /// stays null when the action has no name, and callers fall back with ??.
     /// </summary>
-    public string Name { get; set; } = string.Empty;
+    public string? Name { get; set; }
     public string Section { get; set; } = string.Empty;
     public string MainTag { get; set; } = string.Empty;
 }

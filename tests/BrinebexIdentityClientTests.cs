@@ -57,17 +57,17 @@ public sealed class IdentityClientApplication : IAsyncLifetime
     }
 }
 
-[Collection(StandInCollection.Name)]
+[Collection(BackEndCollection.Name)]
 public class BrinebexIdentityClientTests : IClassFixture<IdentityClientApplication>
 {
-    private readonly StandInFixture _standIn;
+    private readonly BackEndFixture _standIn;
     private readonly IdentityClientApplication _application;
 
-    public BrinebexIdentityClientTests(StandInFixture standIn, IdentityClientApplication application)
+    public BrinebexIdentityClientTests(BackEndFixture standIn, IdentityClientApplication application)
     {
         _standIn = standIn;
         _application = application;
-        application.Start(standIn.Url);
+        application.Start(standIn.StandInUrl);
     }
 
     [Fact]
@@ -79,7 +79,7 @@ public class BrinebexIdentityClientTests : IClassFixture<IdentityClientApplicati
 
         Assert.NotNull(validated);
         Assert.Equal(("mario.rossi", "mario.rossi@portal.example"), (validated.User.Username, validated.User.Email));
-        Assert.Equal((Guid.Parse(StandInFixture.PortalId), "Customer Portal"), (validated.Application.Id, validated.Application.Name));
+        Assert.Equal((Guid.Parse(BackEndFixture.PortalId), "Customer Portal"), (validated.Application.Id, validated.Application.Name));
     }
 
     [Fact]
@@ -96,7 +96,7 @@ public class BrinebexIdentityClientTests : IClassFixture<IdentityClientApplicati
     {
         Assert.Null(await _application.Client.GetApplicationAsync(Guid.NewGuid()));
 
-        IdentityApplicationBaseDto? portal = await _application.Client.GetApplicationAsync(Guid.Parse(StandInFixture.PortalId));
+        IdentityApplicationBaseDto? portal = await _application.Client.GetApplicationAsync(Guid.Parse(BackEndFixture.PortalId));
 
         Assert.NotNull(portal);
         Assert.Equal(new[] { 1201, 1202 }, portal.GestoCampaignsId);
@@ -109,11 +109,11 @@ public class BrinebexIdentityClientTests : IClassFixture<IdentityClientApplicati
     [Fact]
     public async Task RequestsCarryTheSettingsUserAgentAndHeaders()
     {
-        await _application.Client.GetApplicationAsync(Guid.Parse(StandInFixture.TaxOfficeId));
+        await _application.Client.GetApplicationAsync(Guid.Parse(BackEndFixture.TaxOfficeId));
 
         HttpRequestMessage sent;
         lock (_application.SentRequests) sent = _application.SentRequests.Last();
-        Assert.Equal($"{_standIn.Url}/v1/applications/{StandInFixture.TaxOfficeId}", sent.RequestUri!.ToString());
+        Assert.Equal($"{_standIn.StandInUrl}/v1/applications/{BackEndFixture.TaxOfficeId}", sent.RequestUri!.ToString());
         Assert.Equal("BackendTests/1.0", sent.Headers.UserAgent.ToString());
         Assert.Equal(new[] { "tests" }, sent.Headers.GetValues("X-Caller"));
         Assert.Contains("application/json", sent.Headers.Accept.Select(a => a.MediaType));

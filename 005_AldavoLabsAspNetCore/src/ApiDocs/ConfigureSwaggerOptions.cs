@@ -69,7 +69,7 @@ internal class ConfigureSwaggerOptions : IConfigureOptions<SwaggerGenOptions>
         options.UseAllOfToExtendReferenceSchemas();     // > Define inherited class properties in sub-references
 
         // Add the desired Authentication Method
-        options.AddSecurityDefinition(AuthenticationMethod, GetBearerTokenSecurityScheme());
+        options.SetAuthenticationMode(_apiDocsSettings.AuthenticationMode);
 
         // Apply all the filter to the Options
         options.OperationFilter<DefaultValuesOperationFilter>();
@@ -89,21 +89,8 @@ internal class ConfigureSwaggerOptions : IConfigureOptions<SwaggerGenOptions>
 
         // Automatically apply Action Filter based on the action configured Attributes
         options.DocumentFilter<Filters.DocumentFilter>();
+        options.DocumentFilterDescriptors.AddRange(_apiDocsSettings.AdditionalDocumentFilter);
     }
-
-    /// <summary>
-    /// Return the JSON Web Token SecurityScheme for Open API.
-    /// </summary>
-    /// <returns>The SecurityScheme to enable JWT Bearer authentication</returns>
-    private static OpenApiSecurityScheme GetBearerTokenSecurityScheme()
-        => new()
-        {
-            Description = "JWT Authorization header using the Bearer scheme.",
-            Name        = "Authorization",
-            In          = ParameterLocation.Header,
-            Type        = SecuritySchemeType.ApiKey,
-            Scheme      = "Bearer"
-        };
 
     /// <summary>
     /// Builds the document header for one API version, using the version number from its

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.XPath;
 using Microsoft.OpenApi.Models;
+using Aldavo.Labs.AspNetCore.ApiDocs.Attributes;
 using Aldavo.Labs.AspNetCore.ApiDocs.Extensions;
 using Aldavo.Labs.AspNetCore.Exceptions;
 using Swashbuckle.AspNetCore.SwaggerGen;
@@ -113,6 +114,12 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Filters
                 {
                     operation.AddDomainExceptionResponse(exceptionType, context);
                 }
+            }
+
+            // [ApiDocsError] attributes document their exceptions the same way.
+            foreach (var error in methodInfo.GetCustomAttributes<ApiDocsErrorAttribute>())
+            {
+                operation.AddDomainExceptionResponse(error.ExceptionType, context);
             }
         }
     }

@@ -31,7 +31,8 @@ internal class PropertyContractResolver : DefaultContractResolver
 
 
     /// <summary>
-    /// Both the Newtonsoft and the System.Text.Json ignore markers are honoured.
+    /// Both the Newtonsoft and the System.Text.Json ignore markers are honoured; the latter only when
+    /// its Condition is Always (its default), since the other conditions depend on the value.
     /// </summary>
     protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
     {
@@ -40,7 +41,8 @@ internal class PropertyContractResolver : DefaultContractResolver
 
         // Check if we should ignore the property or not
         if (HasAttribute<JsonIgnoreAttribute>(property.AttributeProvider) ||
-            HasAttribute<System.Text.Json.Serialization.JsonIgnoreAttribute>(property.AttributeProvider))
+            property.AttributeProvider?.GetAttributes(typeof(System.Text.Json.Serialization.JsonIgnoreAttribute), true)
+                .Any(a => ((System.Text.Json.Serialization.JsonIgnoreAttribute)a).Condition == JsonIgnoreCondition.Always) == true)
             property.ShouldSerialize = static _ => false;
         else
             property.PropertyName = PropertyNamingStrategy.GetPropertyName(property.PropertyName, false);

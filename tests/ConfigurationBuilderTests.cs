@@ -1,0 +1,91 @@
+using System.ComponentModel.DataAnnotations;
+using Aldavo.Labs.AspNetCore.ConfigurationBuilder;
+using Aldavo.Labs.AspNetCore.ConfigurationBuilder.Attributes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Backend.Tests;
+
+[FromConfiguration("Mail")]
+public class MailSettings
+{
+    [Required] public string Host { get; set; } = string.Empty;
+    public int Port { get; set; }
+}
+
+[FromConfiguration("Cache", Optional = true)]
+public class CacheSettings
+{
+    public int Minutes { get; set; } = 5;
+}
+
+[FromConfiguration("Queue")]
+public class QueueSettings
+{
+    [Required] public string? Name { get; set; }
+    public int Workers { get; set; }
+}
+
+public class UnmarkedSettings
+{
+}
+
+public class ConfigurationBuilderTests : IDisposable
+{
+    private readonly string _root = Directory.CreateTempSubdirectory("configuration").FullName;
+
+    public void Dispose() => Directory.Delete(_root, true);
+
+    private IServiceCollection BuildConfiguration(string environment, params (string File, string Json)[] files)
+    {
+        Directory.CreateDirectory(Path.Combine(_root, "Config"));
+        foreach ((string file, string json) in files)
+            File.WriteAllText(Path.Combine(_root, "Config", file), json);
+
+        WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = _root, EnvironmentName = environment });
+        builder.BuildConfiguration(options => options.Root = _root);
+        return builder.Services;
+    }
+
+    [Fact]
+    public void BindsAFolderFileAndItsEnvironmentVariant()
+    {
+        IServiceCollection services = BuildConfiguration("Staging",
+            ("Mail.json", "{ \"Mail\": { \"Host\": \"smtp.example\", \"Port\": 25 } }"),
+            ("Mail.Staging.json", "{ \"Mail\": { \"Port\": 2525 } }"),
+            ("Mail.Development.json", "{ \"Mail\": { \"Port\": 1025 } }"));
+
+        MailSettings settings = services.RegisterConfigurationFor<MailSettings>();
+
+        Assert.Equal(("smtp.example", 2525), (settings.Host, settings.Port));
+        Assert.Same(settings, services.BuildServiceProvider().GetRequiredService<MailSettings>());
+        Assert.Same(settings, ComposedConfiguration.GetConfigurationFor<MailSettings>());
+        Assert.True(ComposedConfiguration.TryGetConfigurationFor(out MailSettings? found));
+        Assert.Same(settings, found);
+        Assert.Same(settings, services.RegisterConfigurationFor<MailSettings>());
+    }
+
+    [Fact]
+    public void WritesATemplateForAMissingSection()
+    {
+        IServiceCollection services = BuildConfiguration("Production");
+
+        CacheSettings settings = services.RegisterConfigurationFor<CacheSettings>();
+
+        Assert.Equal(5, settings.Minutes);
+        string template = File.ReadAllText(Path.Combine(_root, "Config", "CacheSettings.json"));
+        Assert.Equal("{\"Cache\":{\"Minutes\":5}}", string.Concat(template.Where(c => !char.IsWhiteSpace(c))));
+    }
+
+    [Fact]
+    public void RefusesInvalidOrUnmarkedConfigurations()
+    {
+        IServiceCollection services = BuildConfiguration("Production", ("Queue.json", "{ \"Queue\": { \"Workers\": 3 } }"));
+
+        Assert.Equal("Invalid Configuration object found", Assert.Throws<Exception>(() => services.RegisterConfigurationFor<QueueSettings>()).Message);
+        Assert.False(ComposedConfiguration.TryGetConfigurationFor(out QueueSettings? _));
+        Assert.Throws<ArgumentNullException>(() => ComposedConfiguration.GetConfigurationFor<QueueSettings>());
+        Assert.Contains("[FromConfiguration]", Assert.Throws<Exception>(() => services.RegisterConfigurationFor<UnmarkedSettings>()).Message);
+    }
+}

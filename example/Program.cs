@@ -5,10 +5,13 @@ using Aldavo.Labs.AspNetCore.ConfigurationBuilder;
 using Aldavo.Labs.AspNetCore.Cors;
 using Aldavo.Labs.AspNetCore.EndpointRouting;
 using Aldavo.Labs.AspNetCore.EndpointRouting.Configuration;
+using Aldavo.Labs.AspNetCore.Hub;
+using Aldavo.Labs.AspNetCore.Hub.Interfaces;
 using Aldavo.Labs.AspNetCore.Middlewares.ExceptionsMiddleware;
 using Aldavo.Labs.AspNetCore.Middlewares.SecurityHeaders;
 using Aldavo.Labs.Services.Logger;
 using Aldavo.Labs.Services.Serializer.JsonSerializer;
+using Example.Hubs;
 
 var builder = WebApplication.CreateBuilder(args);
 
@@ -36,6 +39,10 @@ builder.Services.AddSecurityHeaders();
 builder.Services.AddExceptionMiddleware();
 builder.Services.AddAuthentication().AddBrinebexIdentityJwtBearer();
 
+// SignalR, with the Redis backplane when LabsHub:UseBackplane is set.
+builder.Services.AddLabsHub(builder.Configuration.GetSection("LabsHub"));
+builder.Services.AddSingleton<ILabsMessageSender, NotificationsSender>();
+
 var app = builder.Build();
 
 app.UseRouting();
@@ -46,5 +53,6 @@ app.UseSecurityHeadersMiddleware();
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapControllers();
+app.MapLabsHub<NotificationsHub>("/hubs/notifications");
 
 app.Run();

@@ -50,9 +50,9 @@ public class ExampleBackEndTests
         JsonElement document = await JsonAsync(await SendAsync("/api/docs/v1/openapi.json"));
         JsonElement paths = document.GetProperty("paths");
 
-        Assert.Equal(new[] { "/api/v1/applications/current", "/api/v1/applications/{id}", "/api/v1/signed-in-user" },
+        Assert.Equal(new[] { "/api/v1/applications/current", "/api/v1/applications/{id}", "/api/v1/notifications", "/api/v1/signed-in-user" },
             paths.EnumerateObject().Select(p => p.Name).Order(StringComparer.Ordinal));
-        Assert.Equal("[{\"name\":\"Account\",\"tags\":[\"Profile\"]},{\"name\":\"Identity\",\"tags\":[\"Applications\"]}]",
+        Assert.Equal("[{\"name\":\"Account\",\"tags\":[\"Profile\"]},{\"name\":\"Identity\",\"tags\":[\"Applications\"]},{\"name\":\"Notifications\",\"tags\":[\"Messages\"]}]",
             document.GetProperty("x-tagGroups").GetRawText().Replace(" ", "").Replace("\n", ""));
 
         JsonElement me = paths.GetProperty("/api/v1/signed-in-user").GetProperty("get");

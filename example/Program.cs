@@ -11,7 +11,10 @@ using Aldavo.Labs.AspNetCore.Middlewares.ExceptionsMiddleware;
 using Aldavo.Labs.AspNetCore.Middlewares.SecurityHeaders;
 using Aldavo.Labs.Services.Logger;
 using Aldavo.Labs.Services.Serializer.JsonSerializer;
+using Example.Docs;
 using Example.Hubs;
+
+const string NotificationsHubPath = "/hubs/notifications";
 
 var builder = WebApplication.CreateBuilder(args);
 
@@ -33,6 +36,7 @@ builder.Services.AddApiDocs(settings =>
     settings.Title = "Example back end";
     settings.RoutePrefix = "api";
     settings.AuthenticationMode = ApiDocsAuthenticationMode.BrinebexIdentity;
+    settings.AddDocumentFilter<HubsDocumentFilter>(new object[] { new[] { NotificationsHubPath } });
 });
 builder.Services.AddCorsPolicy();
 builder.Services.AddSecurityHeaders();
@@ -53,6 +57,6 @@ app.UseSecurityHeadersMiddleware();
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapControllers();
-app.MapLabsHub<NotificationsHub>("/hubs/notifications");
+app.MapLabsHub<NotificationsHub>(NotificationsHubPath);
 
 app.Run();

@@ -55,6 +55,8 @@ public class ExampleBackEndTests
         Assert.Equal("[{\"name\":\"Account\",\"tags\":[\"Profile\"]},{\"name\":\"Identity\",\"tags\":[\"Applications\"]},{\"name\":\"Notifications\",\"tags\":[\"Messages\"]}]",
             document.GetProperty("x-tagGroups").GetRawText().Replace(" ", "").Replace("\n", ""));
 
+        Assert.Equal("[\"/hubs/notifications\"]", document.GetProperty("x-hubs").GetRawText().Replace(" ", "").Replace("\n", ""));
+
         JsonElement me = paths.GetProperty("/api/v1/signed-in-user").GetProperty("get");
         Assert.Equal("Signed-in user", me.GetProperty("summary").GetString());
         Assert.True(me.GetProperty("responses").TryGetProperty("401", out _));

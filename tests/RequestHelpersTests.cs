@@ -1,4 +1,5 @@
 using System.Text;
+using Aldavo.Labs.AspNetCore;
 using Aldavo.Labs.AspNetCore.Abstractions;
 using Aldavo.Labs.AspNetCore.Cors;
 using Aldavo.Labs.AspNetCore.Extensions;
@@ -67,6 +68,23 @@ public class RequestHelpersTests
         using IServiceScope scope = resolver.CreateSandboxedScope();
         Assert.Equal("scoped", scope.ServiceProvider.GetRequiredService<Basket>().Owner);
         Assert.Throws<InvalidOperationException>(() => resolver.Resolve<RequestHelpersTests>());
+    }
+
+    [Fact]
+    public void TheEnvironmentIsReadFromTheProcessVariables()
+    {
+        string? before = Environment.GetEnvironmentVariable("DOTNET_ENVIRONMENT");
+        Environment.SetEnvironmentVariable("DOTNET_ENVIRONMENT", "staging");
+        try
+        {
+            Assert.True(AspNetCoreApp.IsStaging());
+            Assert.False(AspNetCoreApp.IsProduction());
+            Assert.False(AspNetCoreApp.IsDevelopment());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("DOTNET_ENVIRONMENT", before);
+        }
     }
 
     [Fact]

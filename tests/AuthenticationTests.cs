@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Text.Json;
 using Backend.Tests.Infrastructure;
 using Xunit;
@@ -16,17 +15,8 @@ public class AuthenticationTests
 
     public AuthenticationTests(BackEndFixture backEnd) => _backEnd = backEnd;
 
-    private async Task<HttpResponseMessage> GetAsync(string path, string? authorization = null, string? applicationHeader = null)
-    {
-        ServiceProcess example = await _backEnd.GetExampleAsync();
-        using HttpClient client = new();
-        HttpRequestMessage request = new(HttpMethod.Get, example.Url + path);
-        if (authorization is not null)
-            request.Headers.Authorization = AuthenticationHeaderValue.Parse(authorization);
-        if (applicationHeader is not null)
-            request.Headers.Add("X-Brinebex-ApplicationId", applicationHeader);
-        return await client.SendAsync(request);
-    }
+    private Task<HttpResponseMessage> GetAsync(string path, string? token = null, string? applicationHeader = null)
+        => _backEnd.GetFromExampleAsync(path, token, applicationHeader is null ? Array.Empty<(string, string)>() : new[] { ("X-Brinebex-ApplicationId", applicationHeader) });
 
     private static async Task<JsonElement> JsonAsync(HttpResponseMessage response)
     {
@@ -39,7 +29,7 @@ public class AuthenticationTests
     {
         string token = await _backEnd.GetTokenAsync();
 
-        JsonElement user = await JsonAsync(await GetAsync("/api/v1/signed-in-user", "Bearer " + token));
+        JsonElement user = await JsonAsync(await GetAsync("/api/v1/signed-in-user", token));
 
         Assert.Equal(("mario.rossi", "mario.rossi@portal.example"), (user.GetProperty("username").GetString(), user.GetProperty("email").GetString()));
         Assert.Equal(("Customer Portal", "Email"), (user.GetProperty("applicationName").GetString(), user.GetProperty("identityProvider").GetString()));
@@ -48,7 +38,7 @@ public class AuthenticationTests
         Assert.Equal(JsonValueKind.Null, user.GetProperty("fiscalCode").ValueKind);
 
         // The validation is cached, so the same token opens it again.
-        Assert.Equal(HttpStatusCode.OK, (await GetAsync("/api/v1/signed-in-user", "Bearer " + token)).StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await GetAsync("/api/v1/signed-in-user", token)).StatusCode);
     }
 
     [Fact]
@@ -57,8 +47,8 @@ public class AuthenticationTests
         string token = await _backEnd.GetTokenAsync();
 
         Assert.Equal(HttpStatusCode.Unauthorized, (await GetAsync("/api/v1/signed-in-user")).StatusCode);
-        Assert.Equal(HttpStatusCode.Unauthorized, (await GetAsync("/api/v1/signed-in-user", "Bearer " + token[..^3] + "abc")).StatusCode);
-        Assert.Equal(HttpStatusCode.Unauthorized, (await GetAsync("/api/v1/signed-in-user", "Bearer not-a-jwt")).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await GetAsync("/api/v1/signed-in-user", token[..^3] + "abc")).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await GetAsync("/api/v1/signed-in-user", "not-a-jwt")).StatusCode);
     }
 
     [Fact]
@@ -66,7 +56,7 @@ public class AuthenticationTests
     {
         string token = await _backEnd.GetTokenAsync(BackEndFixture.TaxOfficeId, "RSSMRA80A01H501U", "password-fiscal");
 
-        JsonElement user = await JsonAsync(await GetAsync("/api/v1/signed-in-user", "Bearer " + token));
+        JsonElement user = await JsonAsync(await GetAsync("/api/v1/signed-in-user", token));
 
         Assert.Equal("RSSMRA80A01H501U", user.GetProperty("fiscalCode").GetString());
         Assert.Equal(JsonValueKind.Null, user.GetProperty("taxCode").ValueKind);
@@ -78,7 +68,7 @@ public class AuthenticationTests
     {
         string token = await _backEnd.GetTokenAsync(BackEndFixture.TaxOfficeId, "RSSMRA80A01H501U", "password-fiscal");
 
-        JsonElement fromToken = await JsonAsync(await GetAsync("/api/v1/applications/current", "Bearer " + token));
+        JsonElement fromToken = await JsonAsync(await GetAsync("/api/v1/applications/current", token));
         JsonElement fromHeader = await JsonAsync(await GetAsync("/api/v1/applications/current", applicationHeader: BackEndFixture.PortalId));
         JsonElement fromQuery = await JsonAsync(await GetAsync($"/api/v1/applications/current?application={BackEndFixture.TaxOfficeId}"));
 

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Net.Http.Headers;
 using System.Text.Json;
 using Backend.Tests.Infrastructure;
 using Xunit;
@@ -16,17 +15,7 @@ public class ExampleBackEndTests
 
     public ExampleBackEndTests(BackEndFixture backEnd) => _backEnd = backEnd;
 
-    private async Task<HttpResponseMessage> SendAsync(string path, string? token = null, params (string Name, string Value)[] headers)
-    {
-        ServiceProcess example = await _backEnd.GetExampleAsync();
-        using HttpClient client = new();
-        HttpRequestMessage request = new(HttpMethod.Get, example.Url + path);
-        if (token is not null)
-            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-        foreach ((string name, string value) in headers)
-            request.Headers.Add(name, value);
-        return await client.SendAsync(request);
-    }
+    private Task<HttpResponseMessage> SendAsync(string path) => _backEnd.GetFromExampleAsync(path);
 
     private static async Task<JsonElement> JsonAsync(HttpResponseMessage response)
         => JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;

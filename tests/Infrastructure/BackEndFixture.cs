@@ -1,3 +1,4 @@
+using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Xunit;
@@ -41,6 +42,21 @@ public sealed class BackEndFixture : IAsyncLifetime
         foreach ((string key, string value) in settings)
             environment[key] = value;
         return ServiceProcess.StartAsync("example", "Example", environment);
+    }
+
+    /// <summary>
+    /// A GET request to the example back end, with a bearer token and headers when given.
+    /// </summary>
+    public async Task<HttpResponseMessage> GetFromExampleAsync(string path, string? token = null, params (string Name, string Value)[] headers)
+    {
+        ServiceProcess example = await GetExampleAsync();
+        using HttpClient client = new();
+        using HttpRequestMessage request = new(HttpMethod.Get, example.Url + path);
+        if (token is not null)
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        foreach ((string name, string value) in headers)
+            request.Headers.Add(name, value);
+        return await client.SendAsync(request);
     }
 
     /// <summary>

@@ -48,6 +48,8 @@ public class UtilitiesExtensionsTests
         Assert.False("a-middle-c".IsWildcardMatch("a*b"));
         Assert.True("a.bzc".IsWildcardMatch("a.b*c"));
         Assert.False("axbzc".IsWildcardMatch("a.b*c"));
+        Assert.True("INVOICE-7.PDF".IsWildcardMatch("invoice-*.pdf"));
+        Assert.False("INVOICE-7.PDF".IsWildcardMatch("invoice-*.pdf", StringComparison.Ordinal));
         Assert.False("text".IsWildcardMatch(null));
         Assert.False(((string?)null).IsWildcardMatch("rep*"));
 
@@ -86,7 +88,15 @@ public class UtilitiesExtensionsTests
     [Fact]
     public void DictionaryValuesParseByType()
     {
-        Dictionary<string, object?> values = new() { ["count"] = "42", ["ratio"] = 0.5, ["flag"] = "Yes", ["none"] = null };
+        Dictionary<string, object?> values = new()
+        {
+            ["count"] = "42",
+            ["ratio"] = 0.5,
+            ["flag"] = "Yes",
+            ["none"] = null,
+            ["on"] = true,
+            ["text-on"] = "true",
+        };
 
         Assert.True(values.TryParseValue("count", out int count));
         Assert.Equal(42, count);
@@ -94,6 +104,8 @@ public class UtilitiesExtensionsTests
         Assert.Equal(0.5, ratio);
         Assert.True(values.TryParseValue("flag", out bool flag));
         Assert.True(flag);
+        Assert.True(values.TryParseValue("on", out bool on) && on);
+        Assert.True(values.TryParseValue("text-on", out bool textOn) && textOn);
         Assert.True(values.TryParseValue("missing", out bool missingFlag));
         Assert.False(missingFlag);
         Assert.True(values.TryParseValue("none", out string text));

@@ -31,7 +31,7 @@ public static class DictionariesExtensions
     public static bool TryParseValue<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key, out float value) =>
         float.TryParse(dictionary.GetStringValue(key), out value);
 
-    private static readonly string[] BooleanTrueValues = { "1", "yes", true.ToString() };
+    private static readonly string[] BooleanTrueValues = { "1", "yes", true.ToString().ToLowerInvariant() };
 
     public static bool TryParseValue<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key, out bool value)
     {

@@ -65,8 +65,17 @@ public static class StringExtensions
         {
             // Escaping first makes every other regex character literal. The escaped star "\*" then
             // becomes ".*", and the anchors require the whole string to match; for example "a*b"
-            // becomes "^a.*b$".
-            return Regex.IsMatch(source!, "^" + Regex.Escape(pattern).Replace("\\*", ".*") + "$");
+            // becomes "^a.*b$". Case is ignored for the ...IgnoreCase comparisons, as in the paths above.
+            return Regex.IsMatch(
+                source!,
+                "^" + Regex.Escape(pattern).Replace("\\*", ".*") + "$",
+                comparisonType
+                    is StringComparison.CurrentCultureIgnoreCase
+                        or StringComparison.InvariantCultureIgnoreCase
+                        or StringComparison.OrdinalIgnoreCase
+                    ? RegexOptions.IgnoreCase
+                    : RegexOptions.None
+            );
         }
         catch
         {

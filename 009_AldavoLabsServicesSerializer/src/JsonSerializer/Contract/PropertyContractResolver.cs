@@ -23,10 +23,11 @@ internal class PropertyContractResolver : DefaultContractResolver
     #endregion
 
     /// <summary>
-    /// Looks up inherited attributes as well; a missing provider counts as having none.
+    /// Looks up inherited attributes as well, keeping those that pass the match when one is given; a
+    /// missing provider counts as having none.
     /// </summary>
-    private static bool HasAttribute<T>(IAttributeProvider? provider)
-        => provider?.GetAttributes(typeof(T), true).Any() == true;
+    private static bool HasAttribute<T>(IAttributeProvider? provider, Func<T, bool>? match = null)
+        => provider?.GetAttributes(typeof(T), true).OfType<T>().Any(match ?? (static _ => true)) == true;
 
 
 
@@ -41,8 +42,8 @@ internal class PropertyContractResolver : DefaultContractResolver
 
         // Check if we should ignore the property or not
         if (HasAttribute<JsonIgnoreAttribute>(property.AttributeProvider) ||
-            property.AttributeProvider?.GetAttributes(typeof(System.Text.Json.Serialization.JsonIgnoreAttribute), true)
-                .Any(a => ((System.Text.Json.Serialization.JsonIgnoreAttribute)a).Condition == JsonIgnoreCondition.Always) == true)
+            HasAttribute<System.Text.Json.Serialization.JsonIgnoreAttribute>(property.AttributeProvider,
+                static ignore => ignore.Condition == JsonIgnoreCondition.Always))
             property.ShouldSerialize = static _ => false;
         else
             property.PropertyName = PropertyNamingStrategy.GetPropertyName(property.PropertyName, false);

@@ -76,13 +76,16 @@ public class DateTimeExtensionsTests
         Assert.Equal(new DateTime(2024, 3, 31), DateTimeExtensions.GetEasterSunday(2024));
         Assert.Equal(new DateTime(2025, 4, 20), DateTimeExtensions.GetEasterSunday(2025));
         Assert.Contains(new DateTime(2025, 4, 21), DateTimeExtensions.GetHolidays(2025));
-        Assert.Equal(20, DateTimeExtensions.GetHolidays(new[] { 2024, 2025 }).Count());
+        Assert.Equal(24, DateTimeExtensions.GetHolidays(new[] { 2024, 2025 }).Count());
     }
 
     [Fact]
     public void BusinessDaysSkipWeekendsAndHolidays()
     {
         Assert.False(new DateTime(2024, 12, 25).IsBusinessDay());
+        Assert.False(new DateTime(2025, 6, 2).IsBusinessDay());
+        // 25 April 2024 (Thursday) is a holiday, so one business day after 24 April is 26 April.
+        Assert.Equal(new DateTime(2024, 4, 26), new DateTime(2024, 4, 24).AddBusinessDays(1));
         Assert.False(new DateTime(2024, 5, 4).IsBusinessDay());
         Assert.True(new DateTime(2024, 5, 4).IsBusinessDay(saturdayAsDayOf: false));
 

@@ -52,6 +52,7 @@ public class UtilitiesExtensionsTests
         Assert.False("INVOICE-7.PDF".IsWildcardMatch("invoice-*.pdf", StringComparison.Ordinal));
         Assert.False("text".IsWildcardMatch(null));
         Assert.False(((string?)null).IsWildcardMatch("rep*"));
+        Assert.False(((string?)null).IsWildcardMatch("*.txt"));
 
         Assert.Equal("a", "a".And(null));
         Assert.Equal("", ((string?)null).And(""));

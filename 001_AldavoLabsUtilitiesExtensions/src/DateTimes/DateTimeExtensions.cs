@@ -170,11 +170,11 @@ public static class DateTimeExtensions
             DateTime intervalEndDate = intervalStartDate.Add(length);
 
             // Check if the current is outside the low range
-            if (intervalEndDate < lowerLimit)
+            if (intervalEndDate <= lowerLimit)
                 continue;
 
             // Check if the current interval is outside the restricted high range
-            if (intervalStartDate > higherLimit)
+            if (intervalStartDate >= higherLimit)
                 continue;
 
             // Eventually crops the interval and prevent the current interval to avoid ranges outside the end date
@@ -255,7 +255,9 @@ public static class DateTimeExtensions
             {
                 new DateTime(year, 1, 1),   // Capodanno
                 new DateTime(year, 1, 6),   // Epifania
+                new DateTime(year, 4, 25),  // Festa della liberazione
                 new DateTime(year, 5, 1),   // Festa del lavoro
+                new DateTime(year, 6, 2),   // Festa della repubblica
                 new DateTime(year, 8, 15),  // Ferragosto
                 new DateTime(year, 11, 1),  // Tutti i santi
                 new DateTime(year, 12, 8),  // Immacolata

@@ -52,7 +52,7 @@ public static class StringExtensions
             string endsWith = pattern.Replace("*", "");
 
             if (pattern.StartsWith("*"))
-                return source!.EndsWith(endsWith, comparisonType);
+                return source != null && source.EndsWith(endsWith, comparisonType);
 
             // This is reached only when the single star is at the end, so the fixed part must be a
             // prefix.

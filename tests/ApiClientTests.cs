@@ -61,6 +61,8 @@ public class ApiClientTests : IAsyncLifetime
             .AddQuery("page", 2)
             .AddQuery<string>("tag", new string?[] { "a", null, "b" })
             .AddQuery<string>("empty", (string?)null)
+            .AddQuery("q", "a&b = c")
+            .AddQuery("at", dateTime: new DateTime(2024, 5, 1, 10, 0, 7, 250, DateTimeKind.Utc))
             .AddHeader("X-Custom", "first")
             .AddHeader("X-Custom", "second")
             .Content(new { DisplayName = "x" })
@@ -68,7 +70,8 @@ public class ApiClientTests : IAsyncLifetime
 
         Echo echo = await response.ReadAsJsonAsync<Echo>();
         Assert.True(response.IsSuccess);
-        Assert.Equal(("POST", "/echo/200", "?page=2&tag=a&tag=b"), (echo.Method, echo.Path, echo.Query));
+        Assert.Equal(("POST", "/echo/200", "?page=2&tag=a&tag=b&q=a%26b%20%3D%20c&at=2024-05-01T10%3A00%3A07.250Z"),
+            (echo.Method, echo.Path, echo.Query));
         Assert.Equal((ApiClient<EchoSettings>.DefaultUserAgent, "settings", "second"), (echo.UserAgent, echo.Caller, echo.Custom));
         Assert.Equal("{\"displayName\":\"x\"}", echo.Body);
     }

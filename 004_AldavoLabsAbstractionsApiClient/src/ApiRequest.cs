@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using System.Net.Http;
 using System.Linq;
@@ -19,12 +20,12 @@ public class ApiRequest
     public Uri Uri => new(_httpClient.BaseAddress, _endpoint);
 
     /// <summary>
-    /// Query pairs are appended as raw key=value joined by '&amp;' with no URL escaping, so values
-    /// holding '&amp;', '=' or spaces pass through as is.
+    /// Query pairs are appended as key=value joined by '&amp;', each value URL-escaped, so values
+    /// holding '&amp;', '=' or spaces reach the server as they are.
     /// </summary>
     public string Url
         => _search.Any()
-            ? $"{Uri}?{string.Join<string>('&', _search.Select(s => $"{s.Key}={s.Value}"))}"
+            ? $"{Uri}?{string.Join<string>('&', _search.Select(s => $"{s.Key}={Uri.EscapeDataString($"{s.Value}")}"))}"
             : Uri.ToString();
 
     private readonly Dictionary<string, string>                         _headers = new();
@@ -59,11 +60,11 @@ public class ApiRequest
     }
 
     /// <summary>
-    /// In this format "sss" is seconds again, not milliseconds, and "Z" is a literal, whatever the
-    /// DateTime's Kind.
+    /// The default format writes milliseconds and the DateTime's Kind: "Z" for UTC, the offset for
+    /// local time and nothing for an unspecified one. The text is culture-invariant.
     /// </summary>
-    public ApiRequest AddQuery(string key, DateTime? dateTime, string format = "yyyy-MM-ddTHH:mm:ss.sssZ")
-        => AddQuery(key, dateTime?.ToString(format));
+    public ApiRequest AddQuery(string key, DateTime? dateTime, string format = "yyyy-MM-ddTHH:mm:ss.fffK")
+        => AddQuery(key, dateTime?.ToString(format, CultureInfo.InvariantCulture));
 
     /// <summary>
     /// Each non-null item adds its own key=value pair; null or empty input adds nothing.

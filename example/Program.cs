@@ -21,9 +21,8 @@ var builder = WebApplication.CreateBuilder(args);
 // Console logs in development; in production also the SQL Server sink of the "Logs" connection string.
 builder.Host.UseAldavoLabsLogger("Logs", "Logs");
 
-// appsettings.json and every JSON file of the Config folder, then the environment variables over them.
+// appsettings.json and every JSON file of the Config folder, with the environment variables over them.
 builder.BuildConfiguration(options => options.Root = builder.Environment.ContentRootPath);
-builder.Configuration.AddEnvironmentVariables();
 builder.Services.RegisterConfigurations();
 
 // API answers are written as the JSON serializer service writes them.

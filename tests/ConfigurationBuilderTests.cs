@@ -12,6 +12,13 @@ public class MailSettings
 {
     [Required] public string Host { get; set; } = string.Empty;
     public int Port { get; set; }
+    public string? Sender { get; set; }
+}
+
+[FromConfiguration("Pool")]
+public class PoolSettings
+{
+    [Range(1, 10)] public int Size { get; set; }
 }
 
 [FromConfiguration("Cache", Optional = true)]
@@ -43,7 +50,8 @@ public class ConfigurationBuilderTests : IDisposable
         foreach ((string file, string json) in files)
             File.WriteAllText(Path.Combine(_root, "Config", file), json);
 
-        WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = _root, EnvironmentName = environment });
+        // The folder's root is not the content root, and an operator sets one value on the command line.
+        WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { EnvironmentName = environment, Args = new[] { "--Mail:Sender=operator" } });
         builder.BuildConfiguration(options => options.Root = _root);
         return builder.Services;
     }
@@ -52,13 +60,15 @@ public class ConfigurationBuilderTests : IDisposable
     public void BindsAFolderFileAndItsEnvironmentVariant()
     {
         IServiceCollection services = BuildConfiguration("Staging",
-            ("Mail.json", "{ \"Mail\": { \"Host\": \"smtp.example\", \"Port\": 25 } }"),
+            ("Defaults.JSON", "{ \"Mail\": { \"Host\": \"smtp.example\" } }"),
+            ("Mail.json", "{ \"Mail\": { \"Port\": 25, \"Sender\": \"files\" } }"),
             ("Mail.Staging.json", "{ \"Mail\": { \"Port\": 2525 } }"),
-            ("Mail.Development.json", "{ \"Mail\": { \"Port\": 1025 } }"));
+            ("Mail.Development.json", "{ \"Mail\": { \"Port\": 1025 } }"),
+            ("Mail.Production.json", "{ \"Mail\": { \"Port\": 80 } }"));
 
         MailSettings settings = services.RegisterConfigurationFor<MailSettings>();
 
-        Assert.Equal(("smtp.example", 2525), (settings.Host, settings.Port));
+        Assert.Equal(("smtp.example", 2525, "operator"), (settings.Host, settings.Port, settings.Sender));
         Assert.Same(settings, services.BuildServiceProvider().GetRequiredService<MailSettings>());
         Assert.Same(settings, ComposedConfiguration.GetConfigurationFor<MailSettings>());
         Assert.True(ComposedConfiguration.TryGetConfigurationFor(out MailSettings? found));
@@ -81,9 +91,11 @@ public class ConfigurationBuilderTests : IDisposable
     [Fact]
     public void RefusesInvalidOrUnmarkedConfigurations()
     {
-        IServiceCollection services = BuildConfiguration("Production", ("Queue.json", "{ \"Queue\": { \"Workers\": 3 } }"));
+        IServiceCollection services = BuildConfiguration("Production", ("Queue.json", "{ \"Queue\": { \"Workers\": 3 } }"),
+            ("Pool.json", "{ \"Pool\": { \"Size\": 0 } }"));
 
         Assert.Equal("Invalid Configuration object found", Assert.Throws<Exception>(() => services.RegisterConfigurationFor<QueueSettings>()).Message);
+        Assert.Equal("Invalid Configuration object found", Assert.Throws<Exception>(() => services.RegisterConfigurationFor<PoolSettings>()).Message);
         Assert.False(ComposedConfiguration.TryGetConfigurationFor(out QueueSettings? _));
         Assert.Throws<ArgumentNullException>(() => ComposedConfiguration.GetConfigurationFor<QueueSettings>());
         Assert.Contains("[FromConfiguration]", Assert.Throws<Exception>(() => services.RegisterConfigurationFor<UnmarkedSettings>()).Message);

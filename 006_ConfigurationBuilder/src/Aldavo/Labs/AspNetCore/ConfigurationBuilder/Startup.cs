@@ -2,6 +2,8 @@ using System.ComponentModel.DataAnnotations;
 using Microsoft.AspNetCore.Builder;
 using System.Reflection;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Configuration.CommandLine;
+using Microsoft.Extensions.Configuration.EnvironmentVariables;
 using Microsoft.Extensions.DependencyInjection;
 using Serilog;
 using Microsoft.Extensions.Hosting;
@@ -89,12 +91,14 @@ public static class Startup
                 .GetFiles(configurationPath)
                 // Keep only the `.json` files
                 .Where(f => f.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
-                // Remove the `.json` portion of the file name
-                .Select(f => Path.GetFileName(f).Replace(".json", ""))
+                // Keep the file name with its extension, whatever its letter case
+                .Select(f => Path.GetFileName(f))
                 // And only keep the root files
-                .Where(f => !f.EndsWith(".Development", StringComparison.OrdinalIgnoreCase) && !f.EndsWith(".Staging", StringComparison.OrdinalIgnoreCase))
-                // Sort them alphabetically
-                .OrderBy(name => name);
+                .Where(f => !Path.GetFileNameWithoutExtension(f).EndsWith(".Development", StringComparison.OrdinalIgnoreCase)
+                            && !Path.GetFileNameWithoutExtension(f).EndsWith(".Staging", StringComparison.OrdinalIgnoreCase)
+                            && !Path.GetFileNameWithoutExtension(f).EndsWith(".Production", StringComparison.OrdinalIgnoreCase))
+                // Sort them alphabetically by the name without the `.json` portion
+                .OrderBy(name => Path.GetFileNameWithoutExtension(name));
 
         // Configure the application
         hostBuilder
@@ -107,7 +111,8 @@ public static class Startup
                 // Load the root application configuration files
                 builder.AddJsonFile("appsettings.json", true, options.ReloadOnChange);
                 // Later sources override earlier ones, so the environment file beats
-                // appsettings.json, and every folder file added below beats both.
+                // appsettings.json, and every folder file added below beats both; the environment
+                // variables and command-line arguments are moved after them all.
                 builder.AddJsonFile($"appsettings.{env}.json", true, options.ReloadOnChange);
                 
                 // Now we inject all configuration files we found in the 
@@ -115,21 +120,28 @@ public static class Startup
                 // and the same files with the `.{env}` extension attached 
                 foreach (var fileName in allRootConfigurationFiles)
                 {
-                    Log.Debug($"  - Injecting Configuration file : {fileName}.json");
+                    Log.Debug($"  - Injecting Configuration file : {fileName}");
                     
-                    // Add the main configuration object 
+                    // Add the main configuration object, from the folder that was scanned
                     builder.AddJsonFile(
-                        Path.Combine(options.Folder, $"{fileName}.json"),
+                        Path.Combine(options.ConfigurationPath, fileName),
                         optional: false,
                         reloadOnChange: options.ReloadOnChange
                     );
                     
                     // Add the environment specific configuration object
                     builder.AddJsonFile(
-                        Path.Combine(options.Folder, $"{fileName}.{env}.json"),
+                        Path.Combine(options.ConfigurationPath, $"{Path.GetFileNameWithoutExtension(fileName)}.{env}.json"),
                         optional: true,
                         reloadOnChange: options.ReloadOnChange
                     );
+                }
+
+                // Environment variables and command-line arguments keep the last word over the files added here
+                foreach (var source in builder.Sources.Where(s => s is EnvironmentVariablesConfigurationSource or CommandLineConfigurationSource).ToList())
+                {
+                    builder.Sources.Remove(source);
+                    builder.Sources.Add(source);
                 }
             });
     }
@@ -286,7 +298,7 @@ public static class Startup
         var results = new List<ValidationResult>();
                 
         // Will contains any validation errors while parsing
-        Validator.TryValidateObject(settings, ctx, results);
+        Validator.TryValidateObject(settings, ctx, results, validateAllProperties: true);
                 
         // Display errors
         if (results.Any())

@@ -3,6 +3,8 @@ using System.Reflection;
 using System.Text;
 using JetBrains.Annotations;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Configuration.CommandLine;
+using Microsoft.Extensions.Configuration.EnvironmentVariables;
 using Newtonsoft.Json;
 using Aldavo.Labs.AspNetCore.ConfigurationBuilder.Attributes;
 
@@ -64,18 +66,19 @@ public static class Startup
             Directory.CreateDirectory(mainSettingsFolder);
         }
 
-        // Keeps only base names: "Db.json" becomes "Db", while "Db.Development.json" and
-        // "Db.Staging.json" are dropped because the loop adds the environment file itself; sorting
-        // by name gives a fixed load order.
+        // Keeps only base files: "Db.json" stays, while "Db.Development.json", "Db.Staging.json"
+        // and "Db.Production.json" are dropped because the loop adds the environment file itself;
+        // sorting by name without the extension gives a fixed load order.
         var allRootConfigurationFiles =
             Directory
                 .GetFiles(mainSettingsFolder)
                 .Where(f => f.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
-                .Select(f => GetFileName(f).Replace(".json", ""))
-                .Where(f => !f.EndsWith(".Development", StringComparison.OrdinalIgnoreCase))
-                .Where(f => !f.EndsWith(".Staging", StringComparison.OrdinalIgnoreCase))
+                .Select(f => GetFileName(f))
+                .Where(f => !GetFileNameWithoutExtension(f).EndsWith(".Development", StringComparison.OrdinalIgnoreCase))
+                .Where(f => !GetFileNameWithoutExtension(f).EndsWith(".Staging", StringComparison.OrdinalIgnoreCase))
+                .Where(f => !GetFileNameWithoutExtension(f).EndsWith(".Production", StringComparison.OrdinalIgnoreCase))
                 .Select(name => name)
-                .OrderBy(name => name);
+                .OrderBy(name => GetFileNameWithoutExtension(name));
 
         // The file list above is already read here, so a file added to the folder after this call
         // is not picked up.
@@ -91,11 +94,11 @@ public static class Startup
                 
                 foreach (var configFilename in allRootConfigurationFiles)
                 {
-                    Log.Debug($"  - Injecting Configuration file : {configFilename}.json");
-                    // A base file is required, and it is added relative to Folder rather than to
-                    // ConfigurationPath.
+                    Log.Debug($"  - Injecting Configuration file : {configFilename}");
+                    // A base file is required, and it is added from ConfigurationPath, the folder
+                    // that was scanned.
                     builder.AddJsonFile(
-                        Combine(options.Folder, configFilename + ".json"),
+                        Combine(options.ConfigurationPath, configFilename),
                         false,
                         options.ReloadOnChange
                     );
@@ -103,10 +106,17 @@ public static class Startup
                     // "Db.Production.json" overrides "Db.json" but may in turn be overridden by a
                     // later file.
                     builder.AddJsonFile(
-                        Combine(options.Folder, configFilename + "." + env + ".json"),
+                        Combine(options.ConfigurationPath, GetFileNameWithoutExtension(configFilename) + "." + env + ".json"),
                         true,
                         options.ReloadOnChange
                     );
+                }
+
+                // Environment variables and command-line arguments keep the last word over the files added here.
+                foreach (var source in builder.Sources.Where(s => s is EnvironmentVariablesConfigurationSource or CommandLineConfigurationSource).ToList())
+                {
+                    builder.Sources.Remove(source);
+                    builder.Sources.Add(source);
                 }
             }
         );
@@ -162,9 +172,8 @@ public static class Startup
         
         var validationContext = new ValidationContext(bindedItem!);
         var results = new List<ValidationResult>();
-        // Only attributes on the top-level properties are checked, because validateAllProperties
-        // is not passed.
-        Validator.TryValidateObject(bindedItem!, validationContext, results);
+        // Every validation attribute on the top-level properties is checked, not only [Required].
+        Validator.TryValidateObject(bindedItem!, validationContext, results, validateAllProperties: true);
         if (results.Any())
         {
             Log.Error($"  x Some validation error occured while parsing {rootKey} configuration object:");

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Aldavo.Labs.Services.Serializer.JsonSerializer;
 using Aldavo.Labs.Services.Serializer.JsonSerializer.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -65,6 +66,26 @@ public class JsonSerializerTests
         Assert.Null(copy.DeletedAt);
         Assert.Equal(Access.Read | Access.Write, copy.Access);
         Assert.Equal(Colour.Green, copy.Colour);
+    }
+
+    [Fact]
+    public void DatesAreWrittenAsIsoTextWhateverTheCulture()
+    {
+        CultureInfo previous = CultureInfo.CurrentCulture;
+        // The Thai culture counts years in the Buddhist calendar.
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try
+        {
+            Document dated = new() { UpdatedAt = Sample.UpdatedAt, DeletedAt = Sample.UpdatedAt };
+            string dates = "\"updatedAt\":\"2024-05-01T10:30:00.0000000Z\",\"deletedAt\":\"2024-05-01T10:30:00.0000000Z\"";
+
+            Assert.Contains(dates, CreateSerializer().Serialize(dated));
+            Assert.Contains(dates, JsonConvert.SerializeObject(dated, DefaultJsonSerializerSettings.CreateDefaults()));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = previous;
+        }
     }
 
     [Fact]

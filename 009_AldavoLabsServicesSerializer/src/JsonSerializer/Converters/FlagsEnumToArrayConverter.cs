@@ -49,9 +49,9 @@ internal class FlagsEnumToArrayConverter : JsonConverter
                 Enum.TryParse(objectType, rawValue, true, out var result) &&
                 result is not null)
             {
-                // Flags are summed, so a name repeated in the array is counted twice; e.g. Read=1
-                // given twice adds up to 2.
-                flags += (int)result;
+                // Flags are OR-ed, so a repeated name or a combined name beside one of its parts
+                // counts once; e.g. Read=1 given twice stays 1.
+                flags |= (int)result;
             }
 
             reader.Read();

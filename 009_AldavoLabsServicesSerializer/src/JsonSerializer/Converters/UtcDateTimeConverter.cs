@@ -1,3 +1,4 @@
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace Aldavo.Labs.Services.Serializer.JsonSerializer.Converters;
@@ -21,7 +22,7 @@ internal class UtcDateTimeConverter : JsonConverter<DateTime>
         // suffix is added to them as they stand.
         writer.WriteValue(
             (value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value)
-               .ToString(_serializationFormat));
+               .ToString(_serializationFormat, CultureInfo.InvariantCulture));
     }
 
     public override DateTime ReadJson(

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace Aldavo.Labs.Services.Serializer.JsonSerializer.Converters;
@@ -23,7 +24,7 @@ internal class UtcNullableDateTimeConverter : JsonConverter<DateTime?>
         else
             writer.WriteValue(
                 (value.Value.Kind == DateTimeKind.Local ? value.Value.ToUniversalTime() : value.Value)
-                   .ToString(_serializationFormat));
+                   .ToString(_serializationFormat, CultureInfo.InvariantCulture));
     }
         
     public override DateTime? ReadJson(

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace Aldavo.Labs.Services.Serializer.JsonSerializer.Configuration.Converters;
@@ -24,7 +25,7 @@ internal class UtcDateTimeConverter : JsonConverter<DateTime>
         // Only Local values are converted. Unspecified and Utc values are formatted unchanged, so
         // an Unspecified time still gets the Z suffix.
         DateTime localValue = value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value;
-        writer.WriteValue(localValue.ToString(_serializationFormat));
+        writer.WriteValue(localValue.ToString(_serializationFormat, CultureInfo.InvariantCulture));
     }
     /// <summary>
     /// Only a token the reader has already parsed as a DateTime is accepted. Anything else,

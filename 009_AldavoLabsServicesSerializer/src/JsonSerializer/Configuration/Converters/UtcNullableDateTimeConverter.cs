@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace Aldavo.Labs.Services.Serializer.JsonSerializer.Configuration.Converters;
@@ -29,7 +30,7 @@ internal class UtcNullableDateTimeConverter : JsonConverter<DateTime?>
             // This follows the same rule as the non-nullable converter: only Local values are
             // shifted to UTC before formatting.
             DateTime localValue = value.Value.Kind == DateTimeKind.Local ? value.Value.ToUniversalTime() : value.Value;
-            writer.WriteValue(localValue.ToString(_serializationFormat));
+            writer.WriteValue(localValue.ToString(_serializationFormat, CultureInfo.InvariantCulture));
         }
     }
     /// <summary>

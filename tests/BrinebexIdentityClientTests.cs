@@ -1,17 +1,19 @@
 using Aldavo.Brinebex.Identity.Client;
+using Aldavo.Brinebex.Identity.JwtBearer;
 using Aldavo.Brinebex.Identity.Model.Dto.Response.Auth;
 using Aldavo.Brinebex.Identity.Model.Dto.Response.IdentityApplications;
 using Aldavo.Brinebex.Identity.Model.Enums;
 using Aldavo.Labs.AspNetCore.ConfigurationBuilder;
 using Backend.Tests.Infrastructure;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Backend.Tests;
 
 /// <summary>
-/// An application that registers the identity client as the authentication scheme does, with its
+/// An application that registers the authentication scheme, and with it the identity client, with its
 /// "BrinebexIdentity" settings in its Config folder pointing at the stand-in.
 /// </summary>
 public sealed class IdentityClientApplication : IAsyncLifetime
@@ -21,6 +23,8 @@ public sealed class IdentityClientApplication : IAsyncLifetime
     private WebApplication? _app;
 
     public BrinebexIdentityClient Client => _app!.Services.GetRequiredService<BrinebexIdentityClient>();
+
+    public IMemoryCache Cache => _app!.Services.GetRequiredService<IMemoryCache>();
 
     public Task InitializeAsync() => Task.CompletedTask;
 
@@ -35,7 +39,7 @@ public sealed class IdentityClientApplication : IAsyncLifetime
 
         WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = _root });
         builder.BuildConfiguration(options => options.Root = _root);
-        builder.Services.AddBrinebexIdentityClient();
+        builder.Services.AddAuthentication().AddBrinebexIdentityJwtBearer();
         builder.Services.AddHttpClient<BrinebexIdentityClient>().AddHttpMessageHandler(() => new RecordingHandler(SentRequests));
         _app = builder.Build();
     }
@@ -104,6 +108,14 @@ public class BrinebexIdentityClientTests : IClassFixture<IdentityClientApplicati
         Assert.Equal(new[] { "privacy", "terms" }, portal.Urls.Select(u => u.Slug));
         Assert.Equal(IdentityApplicationUrlVisibility.SignupForm, portal.Urls.First().Visibility);
         Assert.Equal(IdentityProvider.Email, portal.IdentityProvider);
+    }
+
+    [Fact]
+    public void TheSchemeLeavesTheApplicationsMemoryCacheWithoutASizeLimit()
+    {
+        _application.Cache.Set("entry-without-size", 1);
+
+        Assert.Equal(1, _application.Cache.Get<int>("entry-without-size"));
     }
 
     [Fact]

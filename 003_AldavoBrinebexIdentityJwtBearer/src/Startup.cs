@@ -23,13 +23,11 @@ public static class Startup
     ) {
         options ??= new BrinebexIdentityBearerOptions();
 
-        // Add the Cache Service if requested
+        // Add the Cache Service if requested; it is the application's shared cache, so no size
+        // limit is set on it
         if (options.UseCache)
         {
-            builder.Services.AddMemoryCache(cacheOptions =>
-            {
-                cacheOptions.SizeLimit = 1024;
-            });
+            builder.Services.AddMemoryCache();
         }
         
         // Add the Brinebex Client

@@ -110,8 +110,9 @@ public class BrinebexIdentityAuthHandler : AuthenticationHandler<BrinebexIdentit
 
             return AuthenticateResult.Success(ticket);
         }
-        catch
+        catch (Exception exception)
         {
+            this.Logger.LogWarning(exception, "Error parsing Token");
             return AuthenticateResult.Fail("Error parsing Token");
         }
     }
@@ -194,7 +195,7 @@ public class BrinebexIdentityAuthHandler : AuthenticationHandler<BrinebexIdentit
         MemoryCacheEntryOptions options = new MemoryCacheEntryOptions()
             .SetSize(1) // Number of item stored in the cache
             .SetSlidingExpiration(TimeSpan.FromMinutes(1)) // Refresh the cache if some minutes have been used
-            .SetAbsoluteExpiration(decodedToken.ValidTo - DateTime.UtcNow); // Expire the cache if the token is expired
+            .SetAbsoluteExpiration(new DateTimeOffset(decodedToken.ValidTo.Ticks, TimeSpan.Zero)); // Expire the cache if the token is expired
 
         this._memoryCache.Set(key, validateResponse, options);
     }

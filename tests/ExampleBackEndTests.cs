@@ -121,6 +121,8 @@ public class ExampleBackEndTests
         Assert.Equal("nosniff", response.Headers.GetValues("X-Content-Type-Options").Single());
         Assert.Equal("no-referrer", response.Headers.GetValues("Referrer-Policy").Single());
         Assert.Equal("1; mode=block", response.Headers.GetValues("X-XSS-Protection").Single());
+        // SameSite is set on cookies by the cookie policy, not sent as a header of its own.
+        Assert.False(response.Headers.Contains("SameSite"));
     }
 
     [Fact]
@@ -146,6 +148,8 @@ public class ExampleBackEndTests
         Assert.Equal("application/problem+json", response.Content.Headers.ContentType!.MediaType);
         JsonElement problem = await JsonAsync(response);
         Assert.Equal(("Internal Server Error", 500), (problem.GetProperty("title").GetString(), problem.GetProperty("status").GetInt32()));
+        // The client's own error message stays in the log.
+        Assert.Equal("An unexpected error occurred while processing the request.", problem.GetProperty("detail").GetString());
         Assert.False(response.Headers.Contains("X-Frame-Options"));
         Assert.Contains("UnhandledException:", example.Output);
     }

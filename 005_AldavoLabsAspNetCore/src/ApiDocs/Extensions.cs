@@ -38,10 +38,11 @@ internal static class Extensions
         if (string.IsNullOrEmpty(controllerNamespace))
             return new ActionDescriptionCategory();
         
-        // Replace strips every occurrence, not just the leading one. With FriendlyName "Shop",
-        // "Shop.Endpoints.Orders.Items" gives ["Orders", "Items"].
-        string[] namespaceParts = controllerNamespace
-            .Replace(AppDomain.CurrentDomain.FriendlyName + ".", "")
+        // The FriendlyName prefix is stripped only at the start, every "Endpoints." segment
+        // anywhere. With FriendlyName "Shop", "Shop.Endpoints.Orders.Items" gives ["Orders", "Items"].
+        string[] namespaceParts = (controllerNamespace.StartsWith(AppDomain.CurrentDomain.FriendlyName + ".", StringComparison.Ordinal)
+                ? controllerNamespace[(AppDomain.CurrentDomain.FriendlyName.Length + 1)..]
+                : controllerNamespace)
             .Replace("Endpoints.", "")
             .Split('.');
 
@@ -82,8 +83,9 @@ internal static class Extensions
     {
         // Schemas are keyed by the simple type name. Exception types with the same name in
         // different namespaces share whichever schema was registered first.
+        // A schema already stored is answered with a reference too, so it is not inlined.
         if (context.SchemaRepository.Schemas.TryGetValue(exceptionInstance.GetType().Name, out OpenApiSchema? existingSchema) && existingSchema is not null)
-            return existingSchema;
+            return new OpenApiSchema { Reference = new OpenApiReference { Type = ReferenceType.Schema, Id = exceptionInstance.GetType().Name } };
 
         var propertySchema = new OpenApiSchema
         {

@@ -16,7 +16,8 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Extensions
         {
             if (context.SchemaRepository.Schemas.TryGetValue(exceptionInstance.GetType().Name, out var schema) && schema != null)
             {
-                return schema;
+                // A reference, as AddDefinition returns below, so the shared definition is not inlined.
+                return new OpenApiSchema { Reference = new OpenApiReference { Type = ReferenceType.Schema, Id = exceptionInstance.GetType().Name } };
             }
 
             // The instance's title, detail and status code become both the schema text and the

@@ -24,7 +24,7 @@ internal class DefaultValuesOperationFilter : IOperationFilter
         var actionDescriptor       = context_description.ActionDescriptor.GetApiAttributes()!;
         
         // Inject the required data into the Open API description
-        operation.OperationId ??= context.MethodInfo.DeclaringType?.FullName;
+        operation.OperationId ??= $"{context.MethodInfo.DeclaringType?.FullName}.{context.MethodInfo.Name}";
         // The XML summary becomes the description, and the summary is replaced by the action name.
         operation.Description =  operation.Summary;
         // The "??" applies only when Name is null, so an empty Name stays empty and the route is

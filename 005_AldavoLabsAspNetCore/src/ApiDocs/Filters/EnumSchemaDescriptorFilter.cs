@@ -34,21 +34,25 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Filters
             var isFlags = realType.GetCustomAttribute<FlagsAttribute>() != null;
 
             // Flags enums become an array of names, because one value can combine several members.
-            schema.Format      = null!;
-            schema.Type         = isFlags ? "array" : "string";
+            // A collection keeps its array schema, whose items refer to the enum's own schema.
+            if (!isEnumerable)
+            {
+                schema.Format      = null!;
+                schema.Type         = isFlags ? "array" : "string";
 
-            if (isFlags)
-            {
-                schema.Enum         = Array.Empty<IOpenApiAny>();
-                schema.Items        = new OpenApiSchema
+                if (isFlags)
                 {
-                    Type = "string",
-                    Enum = modelEnumValues
-                };
-            }
-            else
-            {
-                schema.Enum         = modelEnumValues;
+                    schema.Enum         = Array.Empty<IOpenApiAny>();
+                    schema.Items        = new OpenApiSchema
+                    {
+                        Type = "string",
+                        Enum = modelEnumValues
+                    };
+                }
+                else
+                {
+                    schema.Enum         = modelEnumValues;
+                }
             }
 
             #region Extensions

@@ -37,9 +37,12 @@ internal static class MvcOptionsExtensions {
                         return string.Empty;
                     }
 
-                    // rootNamespace must not be empty, because Replace throws on an empty search
-                    // string. A leftover leading '.' is dropped by RemoveEmptyEntries.
-                    return EndpointRoutingUtils.NamespaceToEndpointRoutePath(controller.ControllerType.Namespace.Replace(rootNamespace, ""));
+                    // Only a leading rootNamespace is removed. A leftover leading '.' is dropped by
+                    // RemoveEmptyEntries.
+                    return EndpointRoutingUtils.NamespaceToEndpointRoutePath(
+                        controller.ControllerType.Namespace.StartsWith(rootNamespace, StringComparison.Ordinal)
+                            ? controller.ControllerType.Namespace[rootNamespace.Length..]
+                            : controller.ControllerType.Namespace);
                 }
             )
         );

@@ -34,14 +34,16 @@ internal class ExceptionMiddleware : IMiddleware {
         try {
             await next(context);
 
-            // A 404 or 405 set without throwing is rethrown, so it gets the same problem body as a
-            // thrown error.
-            switch (context.Response.StatusCode) {
-                case (int)HttpStatusCode.NotFound:
-                    throw new NotFoundException();
-                
-                case (int)HttpStatusCode.MethodNotAllowed:
-                    throw new MethodNotAllowedException();
+            // A 404 or 405 set without throwing and without a body is rethrown, so it gets the
+            // same problem body as a thrown error; a response already started keeps its own body.
+            if (!context.Response.HasStarted) {
+                switch (context.Response.StatusCode) {
+                    case (int)HttpStatusCode.NotFound:
+                        throw new NotFoundException();
+                    
+                    case (int)HttpStatusCode.MethodNotAllowed:
+                        throw new MethodNotAllowedException();
+                }
             }
         } catch (Exception e) {
            await HandleExceptionAsync(context, e);
@@ -66,10 +68,8 @@ internal class ExceptionMiddleware : IMiddleware {
 
             code = (int)applicationException.StatusCode;
         } else {
-            // Prefers the inner exception's message, and this text is sent to the client.
-            var message = exception.InnerException?.Message ?? exception.Message;
-
-            // Stack traces go only to the log, each line indented under its message.
+            // Messages and stack traces go only to the log, each line indented under its message;
+            // the client gets a fixed text.
             var messageStrings = new List<string>() {
                 "UnhandledException:",
             };
@@ -98,7 +98,7 @@ internal class ExceptionMiddleware : IMiddleware {
                 Title = "Internal Server Error",
                 Status = (int)HttpStatusCode.InternalServerError,
                 Instance = ctx.Request.Path,
-                Detail = message
+                Detail = "An unexpected error occurred while processing the request."
             };
 
             code = (int)HttpStatusCode.InternalServerError;

@@ -20,6 +20,12 @@ public static class Startup {
             return app;
         }
 
+        // SameSite is a cookie attribute, not a response header: the cookie policy sets it on
+        // every cookie the application writes.
+        if (!string.IsNullOrWhiteSpace(settings.SameSite)) {
+            app.UseCookiePolicy(new CookiePolicyOptions { MinimumSameSitePolicy = Enum.Parse<SameSiteMode>(settings.SameSite, true) });
+        }
+
         app.Use(
             async (context, next) => {
                 // Headers cannot be changed once the response has started. They are added before
@@ -43,10 +49,6 @@ public static class Startup {
                         context.Response.Headers.Add("Permissions-Policy", settings.PermissionsPolicy);
                     }
                     
-                    if (!string.IsNullOrWhiteSpace(settings.SameSite)) {
-                        context.Response.Headers.Add("SameSite", settings.SameSite);
-                    }
-
                     if (!string.IsNullOrWhiteSpace(settings.XXssProtection)) {
                         context.Response.Headers.Add("X-XSS-Protection", settings.XXssProtection);
                     }

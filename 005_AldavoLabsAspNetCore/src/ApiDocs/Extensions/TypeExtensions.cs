@@ -10,8 +10,10 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Extensions
         /// assembly name is stripped only at the start.
         /// </summary>
         public static string GetRelativeNamespacePath(this Type type)
-            => (type.Namespace ?? string.Empty).StartsWith($"{type.Assembly.GetName().Name}.", StringComparison.Ordinal)
-                ? type.Namespace![($"{type.Assembly.GetName().Name}.").Length..]
-                : type.Namespace ?? string.Empty;
+        {
+            var typeNamespace = type.Namespace ?? string.Empty;
+            var assemblyPrefix = $"{type.Assembly.GetName().Name}.";
+            return typeNamespace.StartsWith(assemblyPrefix, StringComparison.Ordinal) ? typeNamespace[assemblyPrefix.Length..] : typeNamespace;
+        }
     }
 }

@@ -94,9 +94,8 @@ public static class Startup
                 // Keep the file name with its extension, whatever its letter case
                 .Select(f => Path.GetFileName(f))
                 // And only keep the root files
-                .Where(f => !Path.GetFileNameWithoutExtension(f).EndsWith(".Development", StringComparison.OrdinalIgnoreCase)
-                            && !Path.GetFileNameWithoutExtension(f).EndsWith(".Staging", StringComparison.OrdinalIgnoreCase)
-                            && !Path.GetFileNameWithoutExtension(f).EndsWith(".Production", StringComparison.OrdinalIgnoreCase))
+                .Where(f => !new[] { Environments.Development, Environments.Staging, Environments.Production }
+                    .Any(environment => Path.GetFileNameWithoutExtension(f).EndsWith($".{environment}", StringComparison.OrdinalIgnoreCase)))
                 // Sort them alphabetically by the name without the `.json` portion
                 .OrderBy(name => Path.GetFileNameWithoutExtension(name));
 

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Authorization;
+using Aldavo.Brinebex.Identity.JwtBearer.Scheme;
 
 namespace Aldavo.Brinebex.Identity.JwtBearer;
 
@@ -10,5 +11,5 @@ public class BrinebexAuthorizeAttribute : AuthorizeAttribute
     /// <summary>
     ///     Default constructor for <see cref="BrinebexAuthorizeAttribute" />
     /// </summary>
-    public BrinebexAuthorizeAttribute() => AuthenticationSchemes = "BrinebexIdentity.Scheme";
+    public BrinebexAuthorizeAttribute() => AuthenticationSchemes = BrinebexIdentityAuthHandler.SchemeName;
 }

@@ -9,6 +9,7 @@ using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Primitives;
 using Microsoft.Net.Http.Headers;
 using Aldavo.Brinebex.Identity.Client;
+using Aldavo.Brinebex.Identity.Model.Constants;
 using Aldavo.Brinebex.Identity.Model.Dto.Response.Auth;
 using Aldavo.Brinebex.Identity.Model.Dto.Response.IdentityApplications;
 using Aldavo.Brinebex.Identity.Model.Dto.Response.IdentityUsers;
@@ -122,8 +123,8 @@ public class BrinebexIdentityAuthHandler : AuthenticationHandler<BrinebexIdentit
     /// </summary>
     private async Task LoadBrinebexApplicationAsync()
     {
-        Guid? applicationId = this.GetApplicationIdFromHeader("X-Brinebex-ApplicationId") ??
-                              this.GetApplicationIdFromQueryString("application");
+        Guid? applicationId = this.GetApplicationIdFromHeader(BrinebexHeadersName.IdentityApplicationId) ??
+                              this.GetApplicationIdFromQueryString(BrinebexQueryParamKeys.IdentityApplicationId);
 
         if (applicationId is null)
         {

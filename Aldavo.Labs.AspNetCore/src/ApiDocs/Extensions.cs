@@ -69,7 +69,7 @@ internal static class Extensions
                     Reference = new OpenApiReference
                     {
                         Type = ReferenceType.SecurityScheme,
-                        Id = "BrinebexBearer"
+                        Id = ConfigureSwaggerOptions.AuthenticationMethod
                     }
                 },
                 Array.Empty<string>()

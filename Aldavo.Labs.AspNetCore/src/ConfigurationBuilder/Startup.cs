@@ -85,7 +85,7 @@ public static class Startup
         hostBuilder.ConfigureAppConfiguration(
             (context, builder) =>
             {
-                var env = context.HostingEnvironment.EnvironmentName ?? "Production";
+                var env = context.HostingEnvironment.EnvironmentName ?? Environments.Production;
 
                 // Both appsettings files are optional; the environment file is added second so its
                 // keys override the base file.

@@ -21,7 +21,7 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Extensions
                         Reference = new OpenApiReference
                         {
                             Type   = ReferenceType.SecurityScheme,
-                            Id = "BrinebexBearer"
+                            Id = ConfigureSwaggerOptions.AuthenticationMethod
                         }
                     },
                     Array.Empty<string>()

@@ -32,7 +32,7 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Extensions
                 case ApiDocsAuthenticationMode.BrinebexIdentity:
                     // The name must match the Id used by AddDefaultAuthenticationRequirement.
                     options.AddSecurityDefinition(
-                        name: "BrinebexBearer",
+                        name: ConfigureSwaggerOptions.AuthenticationMethod,
                         new OpenApiSecurityScheme
                         {
                             In          = ParameterLocation.Header,

@@ -105,7 +105,7 @@ public static class Startup
             .ConfigureAppConfiguration((context, builder) =>
             {
                 // Collect the name of the environment for files selection
-                var env = context.HostingEnvironment.EnvironmentName ?? "Production";
+                var env = context.HostingEnvironment.EnvironmentName ?? Environments.Production;
 
                 // Load the root application configuration files
                 builder.AddJsonFile("appsettings.json", true, options.ReloadOnChange);

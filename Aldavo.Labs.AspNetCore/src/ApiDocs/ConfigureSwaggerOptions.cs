@@ -54,10 +54,10 @@ internal class ConfigureSwaggerOptions : IConfigureOptions<SwaggerGenOptions>
         options.IncludeAllXmlDocumentationFiles();
 
         // Manually inject only the XML File that has been produced by the current entry point
-        var assemblyName = Assembly.GetEntryAssembly()?.GetName().Name + ".xml";
+        var xmlFileName = Assembly.GetEntryAssembly()?.GetName().Name + ".xml";
         // The file name comes from the entry assembly, so the XML documentation file must sit next
         // to the running application.
-        var xmlPath      = Path.Combine(AppContext.BaseDirectory, assemblyName);
+        var xmlPath      = Path.Combine(AppContext.BaseDirectory, xmlFileName);
 
 
         // Apply the default Options

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Cors.Infrastructure;
 using Microsoft.Extensions.DependencyInjection;
 using Aldavo.Labs.AspNetCore.ConfigurationBuilder;
 using Aldavo.Labs.AspNetCore.Cors.Configuration;
-using CorsConfigurationSettings = Aldavo.Labs.AspNetCore.ConfigurationBuilder.ComposedConfiguration;
 
 namespace Aldavo.Labs.AspNetCore.Cors;
 
@@ -45,7 +44,7 @@ public static class Startup
     {
         // Settings are read once here, when the service is registered, so later changes to the
         // configuration do not reach this policy.
-        var corsSettings = CorsConfigurationSettings.GetConfigurationFor<CorsSettings>();
+        var corsSettings = ComposedConfiguration.GetConfigurationFor<CorsSettings>();
 
         // Register the Policy Name
         InjectedPolicies.Add(policyName);

@@ -15,13 +15,13 @@ internal class DefaultValuesOperationFilter : IOperationFilter
     public void Apply(OpenApiOperation operation, OperationFilterContext context)
     {
         // Process description of current operator
-        var context_description    = context.ApiDescription;
+        var apiDescription    = context.ApiDescription;
         // The OR assignment keeps an operation deprecated if an earlier step already marked it,
         // and only adds the flag here.
-        operation.Deprecated      |= context_description.IsDeprecated();
+        operation.Deprecated      |= apiDescription.IsDeprecated();
         // The null-forgiving operator assumes every documented action yields API attributes; if it
         // yields null, the next read throws.
-        var actionDescriptor       = context_description.ActionDescriptor.GetApiAttributes()!;
+        var actionDescriptor       = apiDescription.ActionDescriptor.GetApiAttributes()!;
         
         // Inject the required data into the Open API description
         operation.OperationId ??= $"{context.MethodInfo.DeclaringType?.FullName}.{context.MethodInfo.Name}";
@@ -29,7 +29,7 @@ internal class DefaultValuesOperationFilter : IOperationFilter
         operation.Description =  operation.Summary;
         // The "??" applies only when Name is null, so an empty Name stays empty and the route is
         // not used.
-        operation.Summary     =  actionDescriptor.Name ?? "/" + context_description.RelativePath;
+        operation.Summary     =  actionDescriptor.Name ?? "/" + apiDescription.RelativePath;
         // Replaces all the tags with a single main tag, which groups the operation under one
         // heading.
         operation.Tags        =  new List<OpenApiTag> { new() { Name = actionDescriptor.MainTag } };
@@ -41,7 +41,7 @@ internal class DefaultValuesOperationFilter : IOperationFilter
                                        .ToDictionary(v => v.Key, v => v.Value);
 
         // Enable Authentication Methods if required by the Endpoint
-        if(context_description.IsAuthenticationRequired())
+        if(apiDescription.IsAuthenticationRequired())
             operation.AddDefaultAuthenticationRequirement();
 
         // Process each available parameter
@@ -53,7 +53,7 @@ internal class DefaultValuesOperationFilter : IOperationFilter
         {
             // Only the first match is used when several descriptions share a name. If none
             // matches, the parameter keeps its current description and required flag.
-            var description = context_description.ParameterDescriptions.FirstOrDefault(p => p.Name == parameter.Name);
+            var description = apiDescription.ParameterDescriptions.FirstOrDefault(p => p.Name == parameter.Name);
             // An existing description is never overwritten here.
             parameter.Description ??= description?.ModelMetadata?.Description;
             // This can only turn the required flag on, never turn it off.

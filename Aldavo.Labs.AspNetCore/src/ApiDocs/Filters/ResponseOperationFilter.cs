@@ -56,10 +56,10 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Filters
         {
             // The member name is embedded in the XPath without escaping; a name containing a
             // single quote makes the query invalid.
-            var responsesNodes = _xmlNavigator.SelectSingleNode(
+            var returnsNode = _xmlNavigator.SelectSingleNode(
                 $"/doc/members/member[@name='{XmlCommentsNodeNameHelper.GetMemberNameForMethod(methodInfo)}']/returns");
             
-            if (responsesNodes == null || string.IsNullOrEmpty(responsesNodes.InnerXml))
+            if (returnsNode == null || string.IsNullOrEmpty(returnsNode.InnerXml))
             {
                 return;
             }
@@ -70,7 +70,7 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Filters
 
             if (successResponse != null)
             {
-                successResponse.Description = XmlCommentsTextHelper.Humanize(responsesNodes.InnerXml);
+                successResponse.Description = XmlCommentsTextHelper.Humanize(returnsNode.InnerXml);
             }
         }
 
@@ -91,19 +91,19 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Filters
             // find its types.
             Assembly.Load("Aldavo.Labs.AspNetCore.Exceptions");
             
-            var responsesNodes = _xmlNavigator.Select(
+            var exceptionNodes = _xmlNavigator.Select(
                 $"/doc/members/member[@name='{XmlCommentsNodeNameHelper.GetMemberNameForMethod(methodInfo)}']/exception");
 
-            while (responsesNodes.MoveNext())
+            while (exceptionNodes.MoveNext())
             {
-                if(responsesNodes.Current == null)
+                if(exceptionNodes.Current == null)
                 {
                     continue;
                 }
 
                 // Only the "T:" prefix of the cref is removed, leaving the full type name to
                 // compare with FullName.
-                var exceptionTypeName = responsesNodes.Current.GetAttribute("cref", "").Replace("T:", "");
+                var exceptionTypeName = exceptionNodes.Current.GetAttribute("cref", "").Replace("T:", "");
 
                 // A type whose assembly loads after the first lookup stays cached as missing.
                 var exceptionType = _typeCache.GetOrAdd(exceptionTypeName, _ => AppDomain.CurrentDomain.GetAssemblies()

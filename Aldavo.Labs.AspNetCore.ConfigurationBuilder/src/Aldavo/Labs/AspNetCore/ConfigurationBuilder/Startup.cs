@@ -234,7 +234,7 @@ public static class Startup
     /// <param name="services">
     ///     Service Injection Container 
     /// </param>
-    /// <param name="option">
+    /// <param name="configurationType">
     ///     The Configuration Object is being injected 
     /// </param>
     /// <param name="options">
@@ -246,19 +246,19 @@ public static class Startup
     /// <exception cref="Exception">
     ///     The given object has not the [FromConfiguration] attribute
     /// </exception>
-    private static object RegisterConfigurationFor(this IServiceCollection services, Type option, ConfigurationBuilderOptions options) {
+    private static object RegisterConfigurationFor(this IServiceCollection services, Type configurationType, ConfigurationBuilderOptions options) {
         // Try to retrieve the object from pre-composition of configuration
-        if (ComposedConfiguration.TryGetConfigurationFor(option, out var result))
+        if (ComposedConfiguration.TryGetConfigurationFor(configurationType, out var result))
             return result;
 
         // Now, we load the object from the configuration
-        var attrib = option.GetCustomAttribute<FromConfigurationAttribute>();
+        var attrib = configurationType.GetCustomAttribute<FromConfigurationAttribute>();
         // The public entry points already filter on the attribute, so this guard only protects
         // other callers of this private method.
-        Guard.Against.Null(attrib, nameof(FromConfigurationAttribute), $"[FromConfiguration] attribute is missing on {option.FullName}");
+        Guard.Against.Null(attrib, nameof(FromConfigurationAttribute), $"[FromConfiguration] attribute is missing on {configurationType.FullName}");
             
         // Extract the configuration bloc and inject it into the given Configuration Object
-        var root = attrib.Root ?? option.Name;
+        var root = attrib.Root ?? configurationType.Name;
 
         // To load the configuration, we need the configuration root
         Guard.Against.Null(ConfigurationRoot, nameof(ConfigurationRoot));
@@ -268,23 +268,23 @@ public static class Startup
             // Select the configuration section
             .GetSection(root)
             // And (try) to convert it into the configuration object
-            .Get(option);
+            .Get(configurationType);
 
         // Check if the configuration is mandatory, or if we need a registration
         if (settings is null)
         {
             // Write a warning to the user as configuration is empty
             if (!attrib.Optional)
-                Log.Warning($"  ! Non optional configuration for {option.Name} at key {root} has not been found");
+                Log.Warning($"  ! Non optional configuration for {configurationType.Name} at key {root} has not been found");
 
             // Create an empty object and write the configuration to the settings.json file 
-            settings = Activator.CreateInstance(option);
+            settings = Activator.CreateInstance(configurationType);
             
-            Log.Debug($"  ? Writing {option.Name} Json Options Template");
+            Log.Debug($"  ? Writing {configurationType.Name} Json Options Template");
             // A template written here is not in the file list built at startup, so it is only
             // loaded on the next start, where it is a required file.
             File.WriteAllText(
-                Path.Combine(options.ConfigurationPath, $"{option.Name}.json"),
+                Path.Combine(options.ConfigurationPath, $"{configurationType.Name}.json"),
                 JsonConvert.SerializeObject(new Dictionary<string, object?> {{root, settings}}, Formatting.Indented), System.Text.Encoding.UTF8
             );
         }
@@ -315,12 +315,12 @@ public static class Startup
 
         // The instance is also recorded statically, so later registrations of the same type return
         // this object instead of binding again.
-        services.AddSingleton(option, settings);
+        services.AddSingleton(configurationType, settings);
             
         // Register the new instance
         ComposedConfiguration.Register(settings);
 
-        Log.Debug($"  - Injecting Singleton Configuration : {option.Name}");
+        Log.Debug($"  - Injecting Singleton Configuration : {configurationType.Name}");
 
         // Return the configuration object
         return settings;

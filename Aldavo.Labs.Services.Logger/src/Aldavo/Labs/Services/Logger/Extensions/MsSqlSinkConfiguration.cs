@@ -38,7 +38,7 @@ internal static class MsSqlSinkConfiguration
         }
         
         // Sql Connection string builder
-        var sqlConnectionStringBuilder = new SqlConnectionStringBuilder(connectionString).ToString();
+        var sqlConnectionString = new SqlConnectionStringBuilder(connectionString).ToString();
         
         // Serilog Sink configuration for Microsoft SQLServer
         var columnOptions = new ColumnOptions
@@ -71,7 +71,7 @@ internal static class MsSqlSinkConfiguration
         
         // Write To MS Sql
         loggerConfiguration.WriteTo.MSSqlServer(
-            sqlConnectionStringBuilder,
+            sqlConnectionString,
             msSqlSinkOptions,
             restrictedToMinimumLevel: LogEventLevel.Warning,
             columnOptions: columnOptions

@@ -25,7 +25,7 @@ public class ApiRequest
     /// </summary>
     public string Url
         => _search.Any()
-            ? $"{Uri}?{string.Join<string>('&', _search.Select(s => $"{s.Key}={Uri.EscapeDataString($"{s.Value}")}"))}"
+            ? $"{Uri}?{string.Join('&', _search.Select(s => $"{s.Key}={Uri.EscapeDataString($"{s.Value}")}"))}"
             : Uri.ToString();
 
     private readonly Dictionary<string, string>                         _headers = new();

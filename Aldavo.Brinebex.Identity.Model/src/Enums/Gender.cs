@@ -1,6 +1,5 @@
 namespace Aldavo.Brinebex.Identity.Model.Enums;
 
-#nullable enable
 /// <summary>
 /// Zero is Undeclared, so an unset value means not declared.
 /// </summary>
@@ -14,4 +13,3 @@ public enum Gender
 
     NonBinary = 3
 }
-#nullable disable

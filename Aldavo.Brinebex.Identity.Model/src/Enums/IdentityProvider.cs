@@ -1,4 +1,3 @@
-#nullable disable
 namespace Aldavo.Brinebex.Identity.Model.Enums
 {
     /// <summary>

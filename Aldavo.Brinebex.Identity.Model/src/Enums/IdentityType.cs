@@ -11,4 +11,3 @@ namespace Aldavo.Brinebex.Identity.Model.Enums
         BasicAccount = 3
     }
 }
-#nullable restore

@@ -77,7 +77,6 @@ public static class Startup
                 .Where(f => !GetFileNameWithoutExtension(f).EndsWith(".Development", StringComparison.OrdinalIgnoreCase))
                 .Where(f => !GetFileNameWithoutExtension(f).EndsWith(".Staging", StringComparison.OrdinalIgnoreCase))
                 .Where(f => !GetFileNameWithoutExtension(f).EndsWith(".Production", StringComparison.OrdinalIgnoreCase))
-                .Select(name => name)
                 .OrderBy(name => GetFileNameWithoutExtension(name));
 
         // The file list above is already read here, so a file added to the folder after this call
@@ -132,8 +131,7 @@ public static class Startup
                      .SelectMany(a => a.GetTypes())
                      .Where(t => t.IsClass && !t.IsAbstract)
                      .Where(t => t.GetCustomAttribute<FromConfigurationAttribute>() != null)
-                     .OrderBy(t => t.Name)
-                     .Select(t => t);
+                     .OrderBy(t => t.Name);
 
         foreach (var option in metaOptions) ConfigureOption(builder, option, options);
     }

@@ -48,14 +48,14 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Extensions
                 operation.Responses.Add(responseKey, new OpenApiResponse
                 {
                     Description = Enum.GetName(typeof(HttpStatusCode), statusCode),
-                    Content     = new System.Collections.Generic.Dictionary<string, OpenApiMediaType>
+                    Content     = new Dictionary<string, OpenApiMediaType>
                     {
                         {
                             "application/json", new OpenApiMediaType
                             {
                                 Schema = new OpenApiSchema
                                 {
-                                    OneOf = new System.Collections.Generic.List<OpenApiSchema> { schema }
+                                    OneOf = new List<OpenApiSchema> { schema }
                                 }
                             }
                         }

@@ -57,15 +57,13 @@ namespace Aldavo.Labs.AspNetCore.ApiDocs.Filters
 
             #region Extensions
             var isDescribedEnum = realType.GetCustomAttribute<DescribedEnumAttribute>() != null;
-            // Same check as isFlags, kept for the extension value.
-            var isMarkedAsFlags = realType.GetCustomAttribute<FlagsAttribute>() != null;
             
             // Add throws if any extension key already exists, so the filter must run at most once
             // per schema.
             schema.Extensions.Add("x-api-enum", new OpenApiBoolean(true));
             schema.Extensions.Add("x-enum-described", new OpenApiBoolean(isDescribedEnum));
             // Collections of enums are reported as flags too, even without the Flags attribute.
-            schema.Extensions.Add("x-enum-as-flags", new OpenApiBoolean(isEnumerable || isMarkedAsFlags));
+            schema.Extensions.Add("x-enum-as-flags", new OpenApiBoolean(isEnumerable || isFlags));
             schema.Extensions.Add("x-element-name", new OpenApiString(realType.Name));
             schema.Extensions.Add("x-element-namespace", new OpenApiString(realType.GetRelativeNamespacePath()));
             #endregion

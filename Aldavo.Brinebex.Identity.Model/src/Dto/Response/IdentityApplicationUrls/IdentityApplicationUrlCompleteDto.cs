@@ -9,7 +9,7 @@ namespace Aldavo.Brinebex.Identity.Model.Dto.Response.IdentityApplicationUrls;
 /// AutoMap builds the mapping from IdentityApplicationUrl; each SourceMember names the entity
 /// property read by string, so renaming an entity property breaks it silently.
 /// </summary>
-[AutoMapAttribute(typeof(IdentityApplicationUrl))]
+[AutoMap(typeof(IdentityApplicationUrl))]
 public class IdentityApplicationUrlCompleteDto : IdentityApplicationUrlBaseDto
 {
     [SourceMember("CreatedAt")]

@@ -57,16 +57,16 @@ internal class ExceptionMiddleware : IMiddleware {
         // Only a domain exception wrapped exactly one level deep is unwrapped; anything else falls
         // to the 500 branch.
         var responseException = (exception.InnerException as BaseDomainException) ?? exception;
-        if (responseException is BaseDomainException applicationException) {
+        if (responseException is BaseDomainException domainException) {
             problem = new ProblemDetails {
                 Type = "https://tools.ietf.org/html/rfc7231#section-6.6.1",
-                Title = applicationException.Title,
-                Status = (int)applicationException.StatusCode,
+                Title = domainException.Title,
+                Status = (int)domainException.StatusCode,
                 Instance = ctx.Request.Path,
-                Detail = applicationException.Detail
+                Detail = domainException.Detail
             };
 
-            code = (int)applicationException.StatusCode;
+            code = (int)domainException.StatusCode;
         } else {
             // Messages and stack traces go only to the log, each line indented under its message;
             // the client gets a fixed text.

@@ -24,8 +24,8 @@ internal class UtcDateTimeConverter : JsonConverter<DateTime>
     {
         // Only Local values are converted. Unspecified and Utc values are formatted unchanged, so
         // an Unspecified time still gets the Z suffix.
-        DateTime localValue = value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value;
-        writer.WriteValue(localValue.ToString(_serializationFormat, CultureInfo.InvariantCulture));
+        DateTime utcValue = value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value;
+        writer.WriteValue(utcValue.ToString(_serializationFormat, CultureInfo.InvariantCulture));
     }
     /// <summary>
     /// Only a token the reader has already parsed as a DateTime is accepted. Anything else,

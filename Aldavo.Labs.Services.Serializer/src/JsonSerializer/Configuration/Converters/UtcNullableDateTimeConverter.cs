@@ -29,8 +29,8 @@ internal class UtcNullableDateTimeConverter : JsonConverter<DateTime?>
         {
             // This follows the same rule as the non-nullable converter: only Local values are
             // shifted to UTC before formatting.
-            DateTime localValue = value.Value.Kind == DateTimeKind.Local ? value.Value.ToUniversalTime() : value.Value;
-            writer.WriteValue(localValue.ToString(_serializationFormat, CultureInfo.InvariantCulture));
+            DateTime utcValue = value.Value.Kind == DateTimeKind.Local ? value.Value.ToUniversalTime() : value.Value;
+            writer.WriteValue(utcValue.ToString(_serializationFormat, CultureInfo.InvariantCulture));
         }
     }
     /// <summary>

@@ -118,7 +118,7 @@ public static class StringExtensions
     /// </summary>
     /// <param name="str">string to convert to kebab case</param>
     /// <returns>"my-kebab case"</returns>
-    public static string ToKebabCase(this string str) => Regex.Replace(str, RegexPatterns.RegexPattern, "$1-$2").ToLowerInvariant();
+    public static string ToKebabCase(this string str) => Regex.Replace(str, RegexPatterns.LowerThenUpperLetter, "$1-$2").ToLowerInvariant();
 
     private static class RegexPatterns
     {
@@ -126,7 +126,7 @@ public static class StringExtensions
         /// This captures a lowercase letter directly followed by an uppercase one. Runs of capitals
         /// such as "ABc" are not split.
         /// </summary>
-        internal const string RegexPattern = "([a-z])([A-Z])";
+        internal const string LowerThenUpperLetter = "([a-z])([A-Z])";
     }
 
     /// <returns>
